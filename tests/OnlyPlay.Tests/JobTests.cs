@@ -1,6 +1,7 @@
 // The mod's jobs, each through Main.Start and OnToggle as the loader joins them, on the game's stand-ins.
 // Harmony's patches are process-wide: the tests are one class, so they run one at a time.
 using UnityEngine;
+using UnityEngine.UI;
 using Xunit;
 using static UnityModManagerNet.UnityModManager;
 
@@ -33,5 +34,17 @@ public class JobTests : IDisposable
         Assert.True(entry.OnToggle(entry, false));
         editor.SaveLevel();
         Assert.Equal("scnEditor.SaveLevel()", output.ToString().Trim());
+    }
+
+    [Fact]
+    public void EditorStartBuildsTheMenu()
+    {
+        editor.Start();
+        GameObject canvas = Main.P_scnEditorStart.Op_Canvas;
+        Assert.Equal(RenderMode.ScreenSpaceOverlay, canvas.GetComponent<Canvas>().renderMode);
+        Assert.Equal(new Vector2(1280, 720), canvas.GetComponent<CanvasScaler>().referenceResolution);
+        var buttons = canvas.transform.Cast<Transform>().Select(button => button.gameObject).ToList();
+        Assert.Equal(new[] { "Op_Folder", "Op_Folderre", "Op_Exit", "Op_Setting" }, buttons.Select(button => button.name));
+        Assert.All(buttons, button => Assert.Equal(64, button.GetComponent<Image>().sprite.texture.width));
     }
 }
