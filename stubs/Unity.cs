@@ -40,7 +40,7 @@ namespace UnityEngine
     // The scene: every GameObject made, each keeping its components; a RectTransform added becomes its transform.
     public class GameObject
     {
-        static readonly List<GameObject> scene = new List<GameObject>();
+        internal static readonly List<GameObject> scene = new List<GameObject>();
         readonly List<Component> components = new List<Component>();
         public string name;
         public Transform transform;
@@ -159,5 +159,14 @@ namespace UnityEngine.UI
 
         public ButtonClickedEvent onClick = new ButtonClickedEvent();
         public bool interactable;
+    }
+}
+
+namespace UnityEngine.SceneManagement
+{
+    public static class SceneManager
+    {
+        // A scene loaded anew holds none of the objects of the one before.
+        public static void LoadScene(string sceneName) => GameObject.scene.Clear();
     }
 }
