@@ -113,7 +113,7 @@ public class Main
             Shadow OpshadowFolderre = buttonOpFolderRecent.AddComponent<Shadow>();
             GraphicRaycaster OpGraphicRaycaster = buttonOpFolderRecent.AddComponent<GraphicRaycaster>();
             GraphicRaycaster OpGraphicRaycaster2 = buttonOpLevelFolder.AddComponent<GraphicRaycaster>();
-            OpImageFolderre.sprite = SpriteLoader(Path.Combine(modfolderpath, $"Asset/{"Op_Folderre"}.png"));
+            OpImageFolderre.sprite = SpriteLoader(Path.Combine(modfolderpath, "Asset/Op_Folderre.png"));
             OpRectFolderre.pivot = new Vector2(1, 0);
             OpRectFolderre.anchoredPosition = new Vector2(sw * -0.35f, sh * 0.25f);
             OpRectFolderre.sizeDelta = new Vector2(120, 120);
@@ -130,7 +130,7 @@ public class Main
             Image OpImageExit = buttonOpExit.AddComponent<Image>();
             Shadow OpshadowExit = buttonOpExit.AddComponent<Shadow>();
             GraphicRaycaster OpGraphicRaycaster3 = buttonOpExit.AddComponent<GraphicRaycaster>();
-            OpImageExit.sprite = SpriteLoader(Path.Combine(modfolderpath, $"Asset/{"Op_Exit"}.png"));
+            OpImageExit.sprite = SpriteLoader(Path.Combine(modfolderpath, "Asset/Op_Exit.png"));
             OpRectExit.pivot = new Vector2(0, 0);
             OpRectExit.anchoredPosition = new Vector2(sw * 0.38f, sh * 0.29f);
             OpRectExit.sizeDelta = new Vector2(200, 200);
@@ -147,7 +147,7 @@ public class Main
             Image OpImageSetting = buttonOpSetting.AddComponent<Image>();
             Shadow OpshadowSetting = buttonOpSetting.AddComponent<Shadow>();
             GraphicRaycaster OpGraphicRaycaster4 = buttonOpSetting.AddComponent<GraphicRaycaster>();
-            OpImageSetting.sprite = SpriteLoader(Path.Combine(modfolderpath, $"Asset/{"Op_Setting"}.png"));
+            OpImageSetting.sprite = SpriteLoader(Path.Combine(modfolderpath, "Asset/Op_Setting.png"));
             OpRectSetting.pivot = new Vector2(0, 0);
             OpRectSetting.anchoredPosition = new Vector2(sw * 0.32f, sh * 0.38f);
             OpRectSetting.sizeDelta = new Vector2(100, 100);
