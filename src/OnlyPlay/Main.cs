@@ -86,7 +86,7 @@ public class Main
             OpC.renderMode = RenderMode.ScreenSpaceOverlay;
             CanvasScaler CSOpC = Op_Canvas.AddComponent<CanvasScaler>();
             CSOpC.uiScaleMode = CanvasScaler.ScaleMode.ScaleWithScreenSize;
-            CSOpC.referenceResolution = new Vector2(sw, sh); ;
+            CSOpC.referenceResolution = new Vector2(sw, sh);
             CSOpC.screenMatchMode = CanvasScaler.ScreenMatchMode.MatchWidthOrHeight;
             CSOpC.matchWidthOrHeight = 0.5f;
 
@@ -111,8 +111,8 @@ public class Main
             RectTransform OpRectFolderre = buttonOpFolderRecent.AddComponent<RectTransform>();
             Image OpImageFolderre = buttonOpFolderRecent.AddComponent<Image>();
             Shadow OpshadowFolderre = buttonOpFolderRecent.AddComponent<Shadow>();
-            GraphicRaycaster OpGraphicRaycaster = buttonOpFolderRecent.AddComponent<GraphicRaycaster>();
-            GraphicRaycaster OpGraphicRaycaster2 = buttonOpLevelFolder.AddComponent<GraphicRaycaster>();
+            buttonOpFolderRecent.AddComponent<GraphicRaycaster>();
+            buttonOpLevelFolder.AddComponent<GraphicRaycaster>();
             OpImageFolderre.sprite = SpriteLoader(Path.Combine(modfolderpath, "Asset/Op_Folderre.png"));
             OpRectFolderre.pivot = new Vector2(1, 0);
             OpRectFolderre.anchoredPosition = new Vector2(sw * -0.35f, sh * 0.25f);
@@ -129,7 +129,7 @@ public class Main
             RectTransform OpRectExit = buttonOpExit.AddComponent<RectTransform>();
             Image OpImageExit = buttonOpExit.AddComponent<Image>();
             Shadow OpshadowExit = buttonOpExit.AddComponent<Shadow>();
-            GraphicRaycaster OpGraphicRaycaster3 = buttonOpExit.AddComponent<GraphicRaycaster>();
+            buttonOpExit.AddComponent<GraphicRaycaster>();
             OpImageExit.sprite = SpriteLoader(Path.Combine(modfolderpath, "Asset/Op_Exit.png"));
             OpRectExit.pivot = new Vector2(0, 0);
             OpRectExit.anchoredPosition = new Vector2(sw * 0.38f, sh * 0.29f);
@@ -146,7 +146,7 @@ public class Main
             RectTransform OpRectSetting = buttonOpSetting.AddComponent<RectTransform>();
             Image OpImageSetting = buttonOpSetting.AddComponent<Image>();
             Shadow OpshadowSetting = buttonOpSetting.AddComponent<Shadow>();
-            GraphicRaycaster OpGraphicRaycaster4 = buttonOpSetting.AddComponent<GraphicRaycaster>();
+            buttonOpSetting.AddComponent<GraphicRaycaster>();
             OpImageSetting.sprite = SpriteLoader(Path.Combine(modfolderpath, "Asset/Op_Setting.png"));
             OpRectSetting.pivot = new Vector2(0, 0);
             OpRectSetting.anchoredPosition = new Vector2(sw * 0.32f, sh * 0.38f);
