@@ -177,7 +177,7 @@ public class Main
         [HarmonyPostfix]
         public static void Postfix()
         {
-            if (P_scnEditorStart.Op_Canvas != null) P_scnEditorStart.Op_Canvas.gameObject.SetActive(!IsPlaying);
+            if (P_scnEditorStart.Op_Canvas != null) P_scnEditorStart.Op_Canvas.SetActive(!IsPlaying);
         }
     }
 
