@@ -67,14 +67,11 @@ public class Main
             __instance.buttonPrevPage.gameObject.SetActive(false);
             __instance.levelStringPanel.gameObject.SetActive(false);
             __instance.shortcutsPanel.gameObject.SetActive(false);
-            __instance.buttonPrevPage.gameObject.SetActive(false);
             __instance.floorButtonContainer.gameObject.SetActive(false);
             __instance.floorButtonArbitraryContainer.gameObject.SetActive(false);
             __instance.inspectorTabs.gameObject.SetActive(false);
             __instance.inspectorPanels.gameObject.SetActive(false);
             __instance.shortcutTabPrefab.gameObject.SetActive(false);
-            __instance.fileActionsPanel.gameObject.SetActive(false);
-            __instance.floorButtonCanvas.gameObject.SetActive(false);
             __instance.fileActionsPanel.gameObject.SetActive(false);
             __instance.popupPanel.gameObject.SetActive(false);
             __instance.settingsPanel.gameObject.SetActive(false);
