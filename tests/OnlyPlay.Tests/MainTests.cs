@@ -1,4 +1,4 @@
-// The mod's jobs, each through Main.Start and OnToggle as the loader joins them, on the game's stand-ins.
+// What the mod does, each part through Main.Start and OnToggle as the loader joins them, on the game's stand-ins.
 // Harmony's patches are process-wide: the tests are one class, so they run one at a time.
 using System.Reflection;
 using UnityEngine;
@@ -6,13 +6,13 @@ using UnityEngine.UI;
 using Xunit;
 using static UnityModManagerNet.UnityModManager;
 
-public class JobTests : IDisposable
+public class MainTests : IDisposable
 {
     readonly ModEntry entry = new ModEntry { Info = new ModInfo { Id = "OnlyPlay" }, Path = AppContext.BaseDirectory };
     readonly StringWriter output = new StringWriter();
     readonly scnEditor editor = new scnEditor();
 
-    public JobTests()
+    public MainTests()
     {
         Screen.width = 1280;
         Screen.height = 720;
